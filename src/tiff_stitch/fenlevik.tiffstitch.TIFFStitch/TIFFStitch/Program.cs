@@ -70,7 +70,7 @@ namespace TIFFStitch
             //paint the entire image white
             g.Clear(Color.White);
             //Keep adding height based on the image +crop
-            int cropHeight = 0;
+            int stitchedHeight = 0;
             //keep track of total stitched images
             int countOfStitches = 0;
             Console.Write("Stiching images..\t");
@@ -82,9 +82,9 @@ namespace TIFFStitch
                 //copy the cropped part of the page
                 Bitmap src = img.Clone(cropRect, img.PixelFormat);
                 //draw the source image in the new ouput image but vertically adding up by defining a graphics rect
-                g.DrawImage(src, new Rectangle(0, cropHeight, src.Width, src.Height));
+                g.DrawImage(src, new Rectangle(0, stitchedHeight, src.Width, src.Height));
                 //for the next image we need to start with the previous height plus the rest of the image + the cut we just removed so we vertically stitch
-                cropHeight += img.Height + (ADD_OFFSET - cropSize);
+                stitchedHeight += img.Height + (ADD_OFFSET - cropSize);
                 countOfStitches++;
                 
                 //for the sake of the user give them an update
